@@ -1,0 +1,8 @@
+using System;
+
+[Serializable] public enum eCastleAIAction : int {
+	
+	NOTHING,
+	ATTACK,
+	REINFORCE,
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable] public enum eCastleType : int {
+	
+	TOWER,
+	GHOST,
+	CANNON,
+	SPIKES,
+	SWAMP,
+	THUNDER,
+}

@@ -1,0 +1,12 @@
+using System;
+
+[Serializable] public enum eDecision : int {
+	
+	attackAnyNearest,
+	attackRandNeutral,
+	attackRandEnemyWeak,
+	attackRandEnemyStrong,
+	reinforceWeakest,
+	reinforceStrong,
+	nothing,
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable] public enum eDifficulty : int {
+	
+	EASY,
+	MEDIUM,
+	HARD,
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable] public enum eEnv : int {
+	
+	GOODLANDS,
+	BADLANDS,
+	BORDERLANDS,
+}

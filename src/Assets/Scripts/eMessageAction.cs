@@ -1,0 +1,7 @@
+using System;
+
+[Serializable] public enum eMessageAction : int {
+	
+	MOVE_TAB,
+	ROTATE_TO_CASTLE,
+}

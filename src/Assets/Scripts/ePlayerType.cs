@@ -1,0 +1,8 @@
+using System;
+
+[Serializable] public enum ePlayerType : int {
+	
+	NEUTRAL,
+	PLAYER1,
+	AI,
+}

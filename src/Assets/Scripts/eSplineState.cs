@@ -1,0 +1,9 @@
+using System;
+
+[Serializable] public enum eSplineState : int {
+	
+	RESET,
+	ONCE,
+	LOOP,
+	STOPPED,
+}

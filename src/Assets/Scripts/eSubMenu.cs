@@ -1,0 +1,9 @@
+using System;
+
+[Serializable] public enum eSubMenu : int {
+	
+	LEADERBOARD,
+	OPTIONS,
+	HELP,
+	MORE_GAMES,
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable] public enum eWrapMode : int {
+	
+	ONCE,
+	LOOP,
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SoundFX : MonoBehaviour
+{
+	public virtual void  Start ()
+	{
+		SystemManager.PlaySoundFX (this.gameObject);
+	}
+}

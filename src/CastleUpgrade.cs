@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CastleUpgrade : MonoBehaviour
+{
+	public int upgradeValue = 50;
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class IntroOutroLetter : MonoBehaviour
+{
+    public GameObject letter;
+    
+    public GameObject blur;
+    
+    public IntroOutroLetter()
+    {
+    }
+    
+    public virtual void Awake()
+    {
+        letter.gameObject.active = false;
+        blur.gameObject.active = false;
+    }
+    
+    public virtual IEnumerator DisplayLetter()
+    {
+        blur.animation.Rewind();
+        blur.gameObject.active = true;
+        blur.animation.Play();
+        while (blur.animation.isPlaying)
+        {
+            yield return null;
+        }
+        blur.gameObject.active = false;
+        letter.gameObject.active = true;
+    }
+    
+    public virtual IEnumerator RemoveLetter()
+    {
+        letter.gameObject.active = false;
+        blur.gameObject.active = true;
+        float blurTime = 1f;
+        {
+            IEnumerator iterator1 = UnityRuntimeServices.GetEnumerator(blur.animation);
+            while (iterator1.MoveNext())
+            {
+                object __item1 = (object) iterator1.Current;
+                if (!((__item1 is AnimationState)))
+                {
+                    __item1 = (AnimationState) RuntimeServices.Coerce(__item1, typeof(AnimationState));
+                }
+                
+                AnimationState state = (AnimationState) __item1;
+                state.speed = -1f;
+                UnityRuntimeServices.Update(iterator1, state);
+                state.time = state.length;
+                UnityRuntimeServices.Update(iterator1, state);
+                blurTime = state.time;
+                UnityRuntimeServices.Update(iterator1, state);
+            }
+        }
+        blur.animation.Play();
+        yield return new WaitForSeconds(blurTime);
+        blur.gameObject.active = false;
+    }
+}
