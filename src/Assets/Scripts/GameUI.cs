@@ -520,7 +520,7 @@ public class GameUI : MonoBehaviour {
     lineRect.y += lineHeight;
     GUI.Label(lineRect, StringTable.Get(Strings.REPORT_FATE), reportText);
     lineRect.x += VALUE_OFFSET;
-    GUI.Label(lineRect, "+" + castlePlayer.scoreValues[(int)eScore.REINFORCEMENTS], reportText);
+    GUI.Label(lineRect, "+" + castlePlayer.scoreValues[(int)eScore.FATE_BONUS], reportText);
 
     lineRect.y += lineHeight;
     lineRect.x -= VALUE_OFFSET;
@@ -666,7 +666,11 @@ public class GameUI : MonoBehaviour {
 
     nightWait = true;
 
-    if (LevelSetup.instance.maxDays <= currentDay) {
+    if (LevelSetup.instance.gameMode == eGameType.HOLD && (player1.HoldCastleWin() || playerAI.HoldCastleWin())) {
+      GameOver(player1.HoldCastleWin() ? player1 : playerAI);
+      isGameOver = true;
+      nightWait = false;
+    } else if (LevelSetup.instance.maxDays <= currentDay) {
       GameOver(playerAI);
       isGameOver = true;
       nightWait = false;
