@@ -200,16 +200,17 @@ namespace UnityEngine
 		static void DestroyNow(Object o)
 		{
 			if (o.destroyed) return;
-			if (o is GameObject go)
-			{
-				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-				foreach (Component c in go.components.ToArray()) DestroyNow(c);
-				if (go.transform.parent) go.transform.parent.children.Remove(go.transform);
-			}
-			else if (o is Transform t)
+			if (o is Transform t)
 			{
 				DestroyNow(t.gameObject);
 				return;
+			}
+			if (o is GameObject go)
+			{
+				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+				foreach (Component c in go.components.Skip(1).ToArray()) DestroyNow(c);
+				if (go.transform.parent) go.transform.parent.children.Remove(go.transform);
+				go.transform.destroyed = true;
 			}
 			else if (o is MonoBehaviour b && b.awoken && b.enabled && b.gameObject.activeSelf)
 			{
