@@ -88,17 +88,12 @@ public class HoldTests : Play
 		Click("Send all");
 		ClickCastle(1);
 		Assert.True(PlayUntil(() => abbey.playerControl == PlayerManager.instance.player1, 30));
+		abbey.SetSoldierCount(1000);	// a garrison that the enemy can't break in a day
 
 		EndDay();		// taken today: doesn't count
 		Assert.Equal(0, abbey.daysOwned);
 		Assert.False(GameUI.gameOver);
 		NextDay();
-		for (int i = 0; i < 2; i++)
-		{
-			Do("wait 20");
-			ClickCastle(0);
-			ClickCastle(1, 30);
-		}
 		EndDay();
 		Assert.Equal(1, abbey.daysOwned);
 		Assert.False(GameUI.gameOver);

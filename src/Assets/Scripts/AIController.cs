@@ -31,6 +31,7 @@ public class AIController : MonoBehaviour
 
 	public virtual void DelayStart()
 	{
+		PlayerManager.instance.playerAI.aiActive = false;
 		thinkTimer = 0;
 		StartCoroutine(DoDelayStart());
 	}
