@@ -666,12 +666,9 @@ public class GameUI : MonoBehaviour {
 
     nightWait = true;
 
-    if (LevelSetup.instance.gameMode == eGameType.HOLD && (player1.HoldCastleWin() || playerAI.HoldCastleWin())) {
-      GameOver(player1.HoldCastleWin() ? player1 : playerAI);
-      isGameOver = true;
-      nightWait = false;
-    } else if (LevelSetup.instance.maxDays <= currentDay) {
-      GameOver(playerAI);
+    CastlePlayer holdWinner = LevelSetup.instance.gameMode != eGameType.HOLD ? null : player1.HoldCastleWin() ? player1 : playerAI.HoldCastleWin() ? playerAI : null;
+    if (holdWinner || LevelSetup.instance.maxDays <= currentDay) {
+      GameOver(holdWinner ? holdWinner : playerAI);
       isGameOver = true;
       nightWait = false;
     }
