@@ -9,9 +9,6 @@ public class Sprite
 	public SpriteManager m_manager;
 	public GameObject client;
 	public Vector2 lowerLeftUV;
-	public Vector2 uvDimensions;
-	public float width, height;
-	public bool billboarded;
 }
 
 public class SpriteManager : MonoBehaviour
@@ -34,12 +31,7 @@ public class LinkedSpriteManager : SpriteManager
 		Sprite s = new Sprite();
 		s.m_manager = this;
 		s.client = client;
-		s.width = width;
-		s.height = height;
-		s.billboarded = billboarded;
 		s.lowerLeftUV = PixelCoordToUVCoord(leftPixelX, bottomPixelY);
-		Vector2 upperRight = PixelCoordToUVCoord(leftPixelX + pixelWidth, bottomPixelY - pixelHeight);
-		s.uvDimensions = new Vector2(upperRight.x - s.lowerLeftUV.x, upperRight.y - s.lowerLeftUV.y);
 		sprites.Add(s);
 		return s;
 	}

@@ -12,7 +12,7 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public enum TextureFormat { ARGB32, RGB24 }
+	public enum TextureFormat { ARGB32 }
 
 	public class Texture2D : Texture
 	{

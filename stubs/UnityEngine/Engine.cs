@@ -299,7 +299,7 @@ namespace UnityEngine
 		public static void DeleteAll() { values.Clear(); Save(); }
 	}
 
-	public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, RightArrow, LeftArrow }
+	public enum KeyCode { UpArrow, DownArrow, RightArrow, LeftArrow }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch

@@ -19,7 +19,7 @@ namespace UnityEngine
 		public GUIStyleState active = new GUIStyleState();
 	}
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	public static class GUI
 	{
