@@ -90,3 +90,26 @@ public class WaypointMarchTests : Play
 		Assert.InRange(nearBack, 0, 3);
 	}
 }
+
+// Level 6: the enemy's home, Ghost Keep (4), scares some of an attacking army back home.
+public class GhostTests : Play
+{
+	public GhostTests() : base("level=6;unlock=5") { }
+
+	[Fact]
+	public void ScaredTroopsWalkBackTheWayTheyCame()
+	{
+		ToLevelSelect();
+		IntoLevel();
+		Castle keep = CastleById(0);
+		keep.SendSoldiersTo(CastleById(4), 100);
+		SpriteGroup scared = null;
+		Assert.True(PlayUntil(() => (scared = SpriteGroupManager.instance.spriteGroup.Cast<SpriteGroup>().FirstOrDefault(g => g && g.scared)) != null, 60));
+		Assert.Equal(keep, scared.destCastle);
+		float start = (scared.transform.position - keep.transform.position).magnitude;
+		Do("wait 2");
+		Assert.True((scared.transform.position - keep.transform.position).magnitude < start);
+		Assert.True(PlayUntil(() => keep.GetSoldierCount() > 0, 60));
+		Assert.Equal(PlayerManager.instance.player1, keep.playerControl);
+	}
+}
