@@ -1,5 +1,6 @@
 // The twelve level layouts, as the "Level_1" to "Level_12" prefabs hold them. Castle ids and WaypointLink
 // ids match the rows of Waypoints.cs; positions are world x and z on the ground (y = 100).
+using System.Linq;
 using UnityEngine;
 
 public class CastleDef
@@ -42,8 +43,9 @@ public static class Levels
 			string type = parts[parts.Length - 1];
 			var c = new CastleDef { name = castleNames[i], x = layout[i][0], z = layout[i][1], troops = 10 };
 			c.type = (eCastleType)System.Enum.Parse(typeof(eCastleType), type);
-			if (parts[0] == "P") { c.owner = ePlayerType.PLAYER1; c.home = true; c.troops = 50; }
-			if (parts[0] == "A") { c.owner = ePlayerType.AI; c.home = true; c.troops = 40; }
+			if (parts[0] == "P") { c.owner = ePlayerType.PLAYER1; c.troops = 50; }
+			if (parts[0] == "A") { c.owner = ePlayerType.AI; c.troops = 40; }
+			c.home = c.owner != ePlayerType.NEUTRAL && !level.castles.Take(i).Any(o => o.owner == c.owner);	// the first is the home base
 			level.castles[i] = c;
 		}
 		return level;
@@ -76,13 +78,6 @@ public static class Levels
 		l[4].havocPoints = 400;
 		l[7].havocPoints = 600;
 		l[11].havocPoints = 800;
-		foreach (LevelDef level in l)
-		{
-			foreach (CastleDef c in level.castles)
-			{
-				if (c.home && System.Array.Find(level.castles, o => o.home && o.owner == c.owner) != c) c.home = false;
-			}
-		}
 		return l;
 	}
 }

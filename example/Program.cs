@@ -110,8 +110,7 @@ public static class Host
 		{
 			string what = d.kind;
 			if (d.style != null) what += " " + d.style;
-			if (!string.IsNullOrEmpty(d.texture) && d.kind != "button" && d.kind != "box") what += " " + d.texture;
-			if (d.kind == "button" && d.style == "diffStyle") what += " " + d.texture;
+			if (!string.IsNullOrEmpty(d.texture)) what += " " + d.texture;
 			if (!string.IsNullOrEmpty(d.text)) what += " \"" + d.text.Trim() + "\"";
 			if (d.kind == "toggle") what += d.value > 0 ? " on" : " off";
 			if (d.kind == "slider") what += " = " + Math.Round(d.value);

@@ -71,7 +71,7 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			return Clicked(Record("button", position, text, style, style?.normal.background, 0), out _);
+			return Clicked(Record("button", position, text, style, null, 0), out _);
 		}
 
 		public static bool Button(Rect position, Texture image, GUIStyle style)
@@ -81,18 +81,18 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Record("label", position, text, null, null, 0); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, text, style, null, 0); }
-		public static void Box(Rect position, string text, GUIStyle style) { Record("box", position, text, style, style?.normal.background, 0); }
+		public static void Box(Rect position, string text, GUIStyle style) { Record("box", position, text, style, null, 0); }
 
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style)
 		{
-			Drawn d = Record("toggle", position, text, style, style?.normal.background, value ? 1 : 0);
+			Drawn d = Record("toggle", position, text, style, null, value ? 1 : 0);
 			if (Clicked(d, out _)) d.value = (value = !value) ? 1 : 0;
 			return value;
 		}
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
 		{
-			Drawn d = Record("slider", position, null, slider, slider?.normal.background, value);
+			Drawn d = Record("slider", position, null, slider, null, value);
 			if (Clicked(d, out Vector2 at)) d.value = value = leftValue + (at.x - d.rect.x) / d.rect.width * (rightValue - leftValue);
 			return value;
 		}

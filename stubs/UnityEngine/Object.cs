@@ -304,13 +304,6 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
-			if (!(original is GameObject) && !(original is Component))
-			{
-				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-				CopyFields(original, copy, new Dictionary<Object, Object>());
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			GameObject srcRoot = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			var order = new List<Component>();

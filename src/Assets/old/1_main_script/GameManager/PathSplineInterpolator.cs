@@ -37,7 +37,7 @@ public class PathSplineInterpolator : MonoBehaviour
 	{
 	mOnEndCallback = endCallback;
 	mCurrentIdx = 0;
-	mState = (mWrapMode == eWrapMode.LOOP) ? eSplineState.LOOP : eSplineState.ONCE;
+	mState = eSplineState.ONCE;
 	}
 
 	// puts the transform on the curve at that time; true once the end is reached
