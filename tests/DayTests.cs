@@ -114,6 +114,31 @@ public class HoldTests : Play
 	}
 }
 
+// Level 5 is a HAVOC level: an army of 400 wins it.
+public class HavocTests : Play
+{
+	public HavocTests() : base("level=5;unlock=4") { }
+
+	[Fact]
+	public void AnArmyBigEnoughAtNightfallWinsOnce()
+	{
+		ToLevelSelect();
+		IntoLevel();
+		Assert.True(PlayUntil(() => GameUI.instance.dayTime > GameUI.DAY_NIGHT_TIME - 1, 125));
+		CastleById(0).SetSoldierCount(400);
+		Assert.False(GameUI.gameOver);
+		Assert.True(PlayUntil(() => GameUI.nightTime, 5));
+		Do("wait 1");
+		Assert.True(GameUI.gameOver);
+		Assert.DoesNotContain("recapButton", Screen);
+
+		Do("wait 6");
+		Assert.Equal(5, PlayerPrefs.GetInt(PrefStrings.PREF_UNLOCKED));
+		Assert.Equal(6, PlayerPrefs.GetInt(PrefStrings.PREF_LEVEL));
+		Assert.Equal(5, PlayerPrefs.GetInt(PrefStrings.PREF_LEVEL_OUTRO));
+	}
+}
+
 public class LoseTests : Play
 {
 	public LoseTests() : base("skirmDays=1") { }

@@ -667,7 +667,7 @@ public class GameUI : MonoBehaviour {
     nightWait = true;
 
     CastlePlayer holdWinner = LevelSetup.instance.gameMode != eGameType.HOLD ? null : player1.HoldCastleWin() ? player1 : playerAI.HoldCastleWin() ? playerAI : null;
-    if (holdWinner || LevelSetup.instance.maxDays <= currentDay) {
+    if (gameOver || holdWinner || LevelSetup.instance.maxDays <= currentDay) {
       GameOver(holdWinner ? holdWinner : playerAI);
       isGameOver = true;
       nightWait = false;
@@ -798,6 +798,7 @@ public class GameUI : MonoBehaviour {
   private bool playerWins = false;
 
   public virtual void GameOver(CastlePlayer winner) {
+    if (gameOver) return;
     StopMusic();
     gameOver = true;
     TouchCastleSelect.CancelSelection();
