@@ -58,6 +58,27 @@ public class SaveTests : Play
 		Assert.Equal(owners, Castle.allCastles.Cast<Castle>().Select(c => c.GetPlayerID()).ToArray());
 		Assert.True(GameUI.instance.IsDayTime());
 	}
+
+	[Fact]
+	public void AnUpgradedCastleComesBackAtItsLevel()
+	{
+		ToLevelSelect();
+		IntoLevel();
+		Castle keep = CastleById(0);
+		keep.UpdateLevel();
+		keep.SetSoldierCount(133);	// below level 1's next mark
+		Assert.True(PlayUntil(() => GameUI.nightTime, 125));
+		Do("wait 1");
+		Click("recapButton", 3);
+
+		Restart();
+		ToLevelSelect();
+		Click("resumeButton");
+		Click("continueSavedButton", 3);
+		Assert.Contains("model castle_tower_L1", Screen);
+		Click("contButton");
+		Assert.Equal(1, CastleById(0).GetCastleLevel());
+	}
 }
 
 // Level 3 is a HOLD level: Grey Abbey (castle 1) is to be held for 2 days.

@@ -1051,6 +1051,7 @@ public class GameUI : MonoBehaviour {
         castle.SetPlayerID(castlePlayer);
         castle.SetSoldierCount(soldierCount);
         castle.SetCastleLevel(castleLevel);
+        castle.LoadCastlePrefab();
         castle.UpdateFlagColor(false);
         castle.SetFlagNumber();
         break;
