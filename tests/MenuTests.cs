@@ -47,6 +47,15 @@ public class OptionsTests : Play
 		Click("backButton");
 		Assert.Contains("button playCampain", Screen);
 	}
+
+	[Fact]
+	public void ClosedOptionsTakeNoTaps()
+	{
+		Click("optionsButton");
+		Click("backButton", 2);
+		Do("click 400 135", "wait 1");	// where the music toggle was
+		Assert.True(SystemManager.GetMusic());
+	}
 }
 
 public class HelpTests : Play

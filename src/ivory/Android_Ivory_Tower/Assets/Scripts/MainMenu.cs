@@ -924,6 +924,7 @@ public class MainMenu : MonoBehaviour
 			}
 		}
 
+		if( subMenuEffects.IsVisible() )
 		switch( subMenu )
 		{
 		case eSubMenu.LEADERBOARD:
