@@ -124,6 +124,8 @@ public static class Host
 			int x, y;
 			if (go.GetComponent(typeof(TextMesh)) is TextMesh text && text.text != "" && ScreenPoint(go.transform.position, out x, out y))
 				output.AppendLine("text \"" + text.text + "\" at " + x + "," + y);
+			if (go.GetComponent(typeof(GUIText)) is GUIText guiText && guiText.enabled && guiText.text != "")
+				output.AppendLine("guitext \"" + guiText.text + "\"");
 			if (go.GetComponent(typeof(Renderer)) && go.transform.root != cam.transform.root && ScreenPoint(go.transform.position, out x, out y))
 				output.AppendLine("model " + go.name.Replace("(Clone)", "") + " at " + x + "," + y);
 			if (go.GetComponent(typeof(AudioSource)) is AudioSource audio && audio.isPlaying)

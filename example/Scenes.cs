@@ -362,6 +362,7 @@ public static class Scenes
 			flag.star2 = Obj("Star2", go.transform);
 			flag.star3 = Obj("Star3", go.transform);
 			flag.star4 = Obj("Star4", go.transform);
+			foreach (GameObject part in new[] { flag.redFlag, flag.blueFlag, flag.star1, flag.star2, flag.star3, flag.star4 }) Add<Renderer>(part);
 			return go;
 		});
 		lm.CASTLE_UPGRADE_EFFECT = SoundPrefab("upgrade_effect", 1.5f);
@@ -426,7 +427,7 @@ public static class Scenes
 			castle.startSoldierCount = c.troops;
 			castle.holdThisCastle = c.hold;
 			castle.sendTroopsHereImmediately = c.sendHere;
-			castle.mapPosition = new Vector2((c.x + 75) * 0.4f, (c.z + 50) * 0.4f);
+			castle.mapPosition = new Vector2((c.x + 75) * 0.4f, (50 - c.z) * 0.4f);
 		}
 		for (int i = 0; i < def.links.Length; i++)
 			Add<WaypointLink>(Obj("Waypoint" + i, root.transform, def.links[i].x, Castle.POINT_HEIGHT, def.links[i].y)).id = i;

@@ -86,6 +86,7 @@ namespace UnityEngine
 
 		public void Play()
 		{
+			if (playing && !isPlaying) Stop();
 			if (!playing && (!clip || loop || played >= clip.length)) playedBefore = 0;
 			if (!playing) startedAt = Time.time;
 			playing = true;

@@ -92,7 +92,7 @@ namespace UnityEngine
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
 		{
-			Drawn d = Record("slider", position, null, slider, null, value);
+			Drawn d = Record("slider", position, null, slider, null, value = Mathf.Clamp(value, leftValue, rightValue));
 			if (Clicked(d, out Vector2 at)) d.value = value = leftValue + (at.x - d.rect.x) / d.rect.width * (rightValue - leftValue);
 			return value;
 		}
