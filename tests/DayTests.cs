@@ -79,6 +79,30 @@ public class SaveTests : Play
 		Click("contButton");
 		Assert.Equal(1, CastleById(0).GetCastleLevel());
 	}
+
+	[Fact]
+	public void AResumedTowerFiresAtItsLevelsRate()
+	{
+		PlayerPrefs.SetString(PrefStrings.PREF_SAVE_LEVEL + 1, "0:1:0:0:1:3,2,40,1:");	// Red Hold, the enemy's tower, at level 1
+		Restart();
+		ToLevelSelect();
+		Click("resumeButton");
+		Click("continueSavedButton", 3);
+		Click("contButton");
+		ClickCastle(0);
+		Click("Send all");
+		ClickCastle(3);
+		int shots = 0;
+		bool sounding = false;
+		Assert.True(PlayUntil(() =>
+		{
+			bool now = Screen.Contains("sound special_tower_L1");
+			if (now && !sounding) shots++;
+			sounding = now;
+			return CastleById(3).GetPlayerID() == 1;
+		}, 60));
+		Assert.Equal(1, shots);
+	}
 }
 
 // Level 3 is a HOLD level: Grey Abbey (castle 1) is to be held for 2 days.

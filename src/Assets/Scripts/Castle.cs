@@ -256,6 +256,8 @@ public class Castle : MonoBehaviour {
 	
 	public void SetCastleLevel(int lev) {
 		castleLevel = lev;
+		if (lev > 0)
+			specialDefenseWait = castleEffect[lev];
 	}
 	
 	public int GetPlayerID() {
