@@ -49,9 +49,7 @@ public class SaveTests : Play
 		int[] owners = Castle.allCastles.Cast<Castle>().Select(c => c.GetPlayerID()).ToArray();
 
 		Restart();
-		ToLevelSelect();
-		Click("resumeButton");
-		Click("continueSavedButton", 3);
+		ToSavedGame();
 		Assert.Contains("label contDayStyle \"Day 2\"", Screen);
 		Click("contButton");
 		Assert.Equal(troops, Castle.allCastles.Cast<Castle>().Select(c => c.GetSoldierCount()).ToArray());
@@ -72,9 +70,7 @@ public class SaveTests : Play
 		Click("recapButton", 3);
 
 		Restart();
-		ToLevelSelect();
-		Click("resumeButton");
-		Click("continueSavedButton", 3);
+		ToSavedGame();
 		Assert.Contains("model castle_tower_L1", Screen);
 		Click("contButton");
 		Assert.Equal(1, CastleById(0).GetCastleLevel());
@@ -85,9 +81,7 @@ public class SaveTests : Play
 	{
 		PlayerPrefs.SetString(PrefStrings.PREF_SAVE_LEVEL + 1, "0:1:0:0:1:3,2,40,1:");	// Red Hold, the enemy's tower, at level 1
 		Restart();
-		ToLevelSelect();
-		Click("resumeButton");
-		Click("continueSavedButton", 3);
+		ToSavedGame();
 		Click("contButton");
 		ClickCastle(0);
 		Click("Send all");

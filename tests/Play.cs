@@ -89,6 +89,14 @@ public abstract class Play : IDisposable
 
 	protected void ToLevelSelect() { Click("playCampain", 3); }
 
+	// From the title through the level select's Resume to the saved game's day screen.
+	protected void ToSavedGame()
+	{
+		ToLevelSelect();
+		Click("resumeButton");
+		Click("continueSavedButton", 3);
+	}
+
 	// From the level select through the intro comic to the start of the first day.
 	protected void IntoLevel()
 	{
