@@ -84,6 +84,20 @@ public class BattleTests : Play
 		Assert.True(PlayUntil(() => !redHold.inBattle, 60));
 		Assert.True(redHold.playerControl == player || redHold.GetSoldierCount() < before);
 	}
+
+	[Fact]
+	public void AnArmyMeetingTwoArmiesAtOnceFightsOne()
+	{
+		ToLevelSelect();
+		IntoLevel();
+		Castle keep = CastleById(0), redHold = CastleById(3);
+		keep.SendSoldiersTo(redHold, 100);
+		SpriteGroup army = (SpriteGroup)SpriteGroupManager.instance.spriteGroup[SpriteGroupManager.instance.spriteGroup.length - 1];
+		redHold.SendSoldiersTo(keep, 10);	// two small armies side by side
+		redHold.SendSoldiersTo(keep, 10);
+		Assert.True(PlayUntil(() => army.inBattle, 30));
+		Assert.Equal(1, Engine.Objects.Select(o => o.GetComponent(typeof(ArmyBattle))).OfType<ArmyBattle>().Count(b => b.army1 == army || b.army2 == army));
+	}
 }
 
 public class UpgradeTests : Play

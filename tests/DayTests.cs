@@ -121,6 +121,7 @@ public class HoldTests : Play
 	{
 		ToLevelSelect();
 		IntoLevel();
+		Assert.Equal(new Color(1, 203 / 255f, 92 / 255f), RenderSettings.fogColor);	// the borderlands' fog
 		Castle abbey = CastleById(1);
 		Assert.True(abbey.holdThisCastle);
 		ClickCastle(0);

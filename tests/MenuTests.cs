@@ -147,6 +147,8 @@ public class ComicTests : Play
 		Click("backButton", 3);
 		Assert.Contains("[scene main_menu loaded]", output);
 		Assert.Contains("button playButton", Screen);
+		TimelinePaper paper = Engine.Objects.Select(o => o.GetComponent(typeof(TimelinePaper))).OfType<TimelinePaper>().First();
+		foreach (AnimationState roll in paper.rollAnimation) Assert.Equal(roll.length, roll.time);	// the scroll stands open at once
 
 		Click("playButton", 2);
 		Click("nextButton", 3);

@@ -140,7 +140,8 @@ public class SpriteGroup : MonoBehaviour {
                         type = 0;
                 }
             } else {
-                break;
+                type--;
+                typeCount = 0;
             }
         }
 
@@ -223,7 +224,7 @@ public class SpriteGroup : MonoBehaviour {
                     Instantiate(bloodObject, soldier[i].transform.position, Quaternion.identity);
                     Instantiate(ghostObject, soldier[i].transform.position, Quaternion.identity);
 
-                    Destroy(soldier[i]);
+                    Destroy(soldier[i].gameObject);
                     soldier[i] = null;
                 }
 
@@ -241,7 +242,7 @@ public class SpriteGroup : MonoBehaviour {
 
                 if (soldier[i].pointValue <= 0) {
                     spriteManager.RemoveSprite(soldier[i].sprite);
-                    Destroy(soldier[i]);
+                    Destroy(soldier[i].gameObject);
                     soldier[i] = null;
                 }
 
@@ -332,6 +333,7 @@ public class SpriteGroup : MonoBehaviour {
     public IEnumerator ResumeMove () {
         if (!markForDestroy) {
             yield return new WaitForSeconds(2);
+            if (markForDestroy) yield break;
             moving = true;
             checkCollision = true;
             checkMoveAction = true;

@@ -63,7 +63,7 @@ public class SpriteGroupManager : MonoBehaviour {
                             Debug.Log("Check Collision");
 
                             SpriteGroup curGroup;
-                            for (int j = 0; j < spriteGroup.length; j++) {
+                            for (int j = 0; j < spriteGroup.length && sGroup.checkCollision; j++) {
                                 curGroup = spriteGroup[j] as SpriteGroup;
 
                                 if (i != j && curGroup && sGroup) {

@@ -24,6 +24,8 @@ public class TimelinePaper : MonoBehaviour {
 			state.time = (((!playForward)) ? state.length : 0);
 			if (state.length > scrollLen) {
 				scrollLen = state.length;
+			}
+			if (state.length > rollEndTime) {
 				rollEndTime = state.length;
 			}
 		}

@@ -63,7 +63,7 @@ public class ArmyBattle : MonoBehaviour {
 					if (army1) {
 						army1.MarkForDestroy();
 					}
-					if (army2) {
+					if (army2 && army2.totalCount > 0) {
 						ArmyWin(army2);
 					}
 				}
@@ -72,7 +72,7 @@ public class ArmyBattle : MonoBehaviour {
 					if (army2) {
 						army2.MarkForDestroy();
 					}
-					if (army1) {
+					if (army1 && army1.totalCount > 0) {
 						ArmyWin(army1);
 					}
 				}

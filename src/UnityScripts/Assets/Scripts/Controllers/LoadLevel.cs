@@ -33,7 +33,7 @@ public class LoadLevel : MonoBehaviour
             case eEnv.GOODLANDS: 
             {
                 backgroundObj.renderer.material.mainTexture = levelSetup.backgroundImg;
-                RenderSettings.fogColor = new Color(0f, 255f, 255f);
+                RenderSettings.fogColor = new Color(0f, 255f / 255f, 255f / 255f);
                 RenderSettings.fogDensity = 0.008f;
                 break;
             }
@@ -41,7 +41,7 @@ public class LoadLevel : MonoBehaviour
             case eEnv.BADLANDS: 
             {
                 backgroundObj.renderer.material.mainTexture = levelSetup.backgroundImg;
-                RenderSettings.fogColor = new Color(144f, 0f, 0f);
+                RenderSettings.fogColor = new Color(144f / 255f, 0f, 0f);
                 RenderSettings.fogDensity = 0.01f;
                 break;
             }
@@ -49,7 +49,7 @@ public class LoadLevel : MonoBehaviour
             case eEnv.BORDERLANDS: 
             {
                 backgroundObj.renderer.material.mainTexture = levelSetup.backgroundImg;
-                RenderSettings.fogColor = new Color(255f, 203f, 92f);
+                RenderSettings.fogColor = new Color(255f / 255f, 203f / 255f, 92f / 255f);
                 RenderSettings.fogDensity = 0.01f;
                 break;
             }

@@ -42,7 +42,7 @@ public class MessageManager : MonoBehaviour
     
     public virtual IEnumerator StartDelay()
     {
-        yield return 2;
+        yield return new WaitForSeconds(2);
         delayAdd = false;
     }
     
