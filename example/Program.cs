@@ -48,8 +48,9 @@ public static class Host
 				break;
 			case "key":
 				var key = (KeyCode)Enum.Parse(typeof(KeyCode), a[1]);
+				float seconds = Num(a[2]);
 				Input.SetKey(key, true);
-				Engine.Run(Num(a[2]));
+				Engine.Run(seconds);
 				Input.SetKey(key, false);
 				break;
 			case "screen":
@@ -158,7 +159,11 @@ public static class Program
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null)
 		{
-			Console.Write(Host.Do(line));
+			try { Console.Write(Host.Do(line)); }
+			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+			{
+				Console.WriteLine("bad command: " + line.Trim() + "; " + Host.Do("help").Trim());
+			}
 		}
 		Console.WriteLine("[quit]");
 	}

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -154,5 +156,29 @@ public class ComicTests : Play
 		Click("nextButton", 3);
 		Assert.Contains("[scene game_level loaded]", output);
 		Assert.Contains("button startButton", Screen);
+	}
+}
+
+public class ConsoleTests
+{
+	[Fact]
+	public void ABadCommandIsReportedAndPlayGoesOn()
+	{
+		string prefs = Path.GetTempFileName();
+		TextWriter stdout = Console.Out, stderr = Console.Error;
+		var screen = new StringWriter();
+		Console.SetIn(new StringReader("wait\nclick 480 x\nkey Nowhere 1\nkey LeftArrow\nwait 1\nquit\n"));
+		Console.SetOut(screen);
+		try { Program.Main(new[] { prefs }); }
+		finally
+		{
+			Console.SetOut(stdout);
+			Console.SetError(stderr);
+			File.Delete(prefs);
+			File.Delete(Path.ChangeExtension(prefs, ".log"));
+		}
+		Assert.Equal(4, Regex.Matches(screen.ToString(), "bad command").Count);
+		Assert.False(Input.GetKey(KeyCode.LeftArrow));
+		Assert.EndsWith("[quit]\n", screen.ToString());
 	}
 }
