@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Boo.Lang.Runtime;
-using GarbageCollector = System.GC;
 
 [Serializable]
 public class Comic : MonoBehaviour
@@ -165,7 +164,7 @@ public class Comic : MonoBehaviour
 		while (fadeEffect.guiAlpha != 0)
 		      yield return null;
 
-		GarbageCollector.Collect();
+		GC.Collect();
 
 		Application.LoadLevel ("game_level");
 	}
