@@ -60,7 +60,7 @@ public class SoldierSprite : MonoBehaviour
 	animated = true;
 
 	animateTimer = UnityEngine.Random.Range(0, animateSpeed);
-	animIndex = (int)UnityEngine.Random.Range(0, frames.Length);
+	animIndex = UnityEngine.Random.Range(0, frames.Length);
 
 	sprite.lowerLeftUV = frameUV[animIndex];
 	}
@@ -77,7 +77,7 @@ public class SoldierSprite : MonoBehaviour
 	battleFrameUV[i] = sprite.m_manager.PixelCoordToUVCoord( (int)battleFrames[i].x, (int)battleFrames[i].y );
 	}
 
-	battleAnimIndex = (int)UnityEngine.Random.Range(0, battleFrames.Length);
+	battleAnimIndex = UnityEngine.Random.Range(0, battleFrames.Length);
 
 	sprite.lowerLeftUV = battleFrameUV[battleAnimIndex];
 	}

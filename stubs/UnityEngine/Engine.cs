@@ -279,7 +279,7 @@ namespace UnityEngine
 			foreach (string line in System.IO.File.ReadAllLines(file))
 			{
 				string[] parts = line.Split('\t');
-				if (parts.Length == 3) values[parts[0]] = parts[1] == "i" ? int.Parse(parts[2]) : (object)parts[2];
+				if (parts.Length == 3) values[parts[0]] = parts[1] == "i" ? int.Parse(parts[2]) : parts[2];
 			}
 		}
 

@@ -41,7 +41,7 @@ namespace UnityEngine
 		{
 			pass = new List<Drawn>();
 			groups.Clear();
-			click = Input.GetMouseButtonUp(0) ? new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) : (Vector2?)null;
+			click = Input.GetMouseButtonUp(0) ? new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) : null;
 		}
 
 		internal static void EndPass() { lastPass = pass; }

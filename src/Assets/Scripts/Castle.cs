@@ -32,7 +32,7 @@ public class Castle : MonoBehaviour {
 	
 	private int			castleLevel;
 	private int			nextUpgradeAmount = 100;
-	private int[]		castleEffect = new int[(int)CASTLE_LEVEL_MAX];
+	private int[]		castleEffect = new int[CASTLE_LEVEL_MAX];
 	
 	public Vector3		cachedPosition;
 	
@@ -172,7 +172,7 @@ public class Castle : MonoBehaviour {
 		if (flag.gameObject.active)
 			flag.StartCoroutine(flag.SetNumber(cnt));
 				
-		float ratio = (float) cnt / (nextUpgradeAmount*1.0f);
+		float ratio = cnt / (nextUpgradeAmount*1.0f);
 		int stars = 0;
 		if (ratio >= 1.0f)
 			stars = 4;
@@ -463,46 +463,46 @@ public class Castle : MonoBehaviour {
 	private void SetEffectValues() {
 		switch (castleType) {
 			case eCastleType.TOWER:
-				castleEffect[(int) 0] = 0;
-				castleEffect[(int) 1] = 30;
-				castleEffect[(int) 2] = 20;
-				castleEffect[(int) 3] = 15;
-				castleEffect[(int) 4] = 10;
+				castleEffect[0] = 0;
+				castleEffect[1] = 30;
+				castleEffect[2] = 20;
+				castleEffect[3] = 15;
+				castleEffect[4] = 10;
 				break;
 			case eCastleType.GHOST:
-				castleEffect[(int) 0] = 0;
-				castleEffect[(int) 1] = 5;
-				castleEffect[(int) 2] = 10;
-				castleEffect[(int) 3] = 15;
-				castleEffect[(int) 4] = 20;
+				castleEffect[0] = 0;
+				castleEffect[1] = 5;
+				castleEffect[2] = 10;
+				castleEffect[3] = 15;
+				castleEffect[4] = 20;
 				break;
 			case eCastleType.CANNON:
-				castleEffect[(int) 0] = 0;
-				castleEffect[(int) 1] = 10;
-				castleEffect[(int) 2] = 7;
-				castleEffect[(int) 3] = 5;
-				castleEffect[(int) 4] = 2;
+				castleEffect[0] = 0;
+				castleEffect[1] = 10;
+				castleEffect[2] = 7;
+				castleEffect[3] = 5;
+				castleEffect[4] = 2;
 				break;
 			case eCastleType.SPIKES:
-				castleEffect[(int) 0] = 0;
-				castleEffect[(int) 1] = 5;
-				castleEffect[(int) 2] = 10;
-				castleEffect[(int) 3] = 15;
-				castleEffect[(int) 4] = 20;
+				castleEffect[0] = 0;
+				castleEffect[1] = 5;
+				castleEffect[2] = 10;
+				castleEffect[3] = 15;
+				castleEffect[4] = 20;
 				break;
 			case eCastleType.SWAMP:
-				castleEffect[(int) 0] = 40;
-				castleEffect[(int) 1] = 60;
-				castleEffect[(int) 2] = 80;
-				castleEffect[(int) 3] = 100;
-				castleEffect[(int) 4] = 120;
+				castleEffect[0] = 40;
+				castleEffect[1] = 60;
+				castleEffect[2] = 80;
+				castleEffect[3] = 100;
+				castleEffect[4] = 120;
 				break;
 			case eCastleType.THUNDER:
-				castleEffect[(int) 0] = 0;
-				castleEffect[(int) 1] = 10;
-				castleEffect[(int) 2] = 7;
-				castleEffect[(int) 3] = 5;
-				castleEffect[(int) 4] = 2;
+				castleEffect[0] = 0;
+				castleEffect[1] = 10;
+				castleEffect[2] = 7;
+				castleEffect[3] = 5;
+				castleEffect[4] = 2;
 				break;
 			
 		}

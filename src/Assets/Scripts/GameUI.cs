@@ -534,7 +534,7 @@ public class GameUI : MonoBehaviour {
 
     lineRect.y += lineHeight;
     rightPos.y += lineHeight;
-    float dayBonus = (float)currentDay * (CastlePlayer.DAY_BONUS_VALUE * 100);
+    float dayBonus = currentDay * (CastlePlayer.DAY_BONUS_VALUE * 100);
     GUI.Label(rightPos, "+" + Mathf.RoundToInt(dayBonus) + "% " + StringTable.Get(Strings.REPORT_DAY_BONUS), reportRightText);
     GUI.Label(lineRect, string.Empty + subtotal, reportText);
 

@@ -60,7 +60,7 @@ public class SpriteGroup : MonoBehaviour {
         // cache trasform
         myTransform = transform;
 
-        GameObject spriteManObj = GameObject.Find("SpriteManager") as GameObject;
+        GameObject spriteManObj = GameObject.Find("SpriteManager");
         spriteManager = (LinkedSpriteManager)spriteManObj.GetComponent("LinkedSpriteManager");
 
         soldier = new SoldierSprite[soldierCacheSize];

@@ -83,7 +83,7 @@ public class SpriteGroupManager : MonoBehaviour {
                         // separete this check for all castles into every other frame update
                         if (!sGroup.checkNightCollision) {
                             // check troops entering castle of the opposite color
-                            CastlePlayer targetPlayer = PlayerManager.GetEnemy(sGroup.playerControl) as CastlePlayer;
+                            CastlePlayer targetPlayer = PlayerManager.GetEnemy(sGroup.playerControl);
                             for (int j = 0; j < targetPlayer.ownedCastles.Count; j++) {
                                 Castle castle = targetPlayer.ownedCastles[j] as Castle;
 

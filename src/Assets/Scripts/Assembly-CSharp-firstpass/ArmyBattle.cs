@@ -77,11 +77,11 @@ public class ArmyBattle : MonoBehaviour {
 					}
 				}
 			}
-			if (!(battleOn)) {
+			if (!battleOn) {
 				markForDestroy = true;
 			}
 			int totalCount = army1.totalCount + army2.totalCount;
-			float weight = 1F - Mathf.Clamp01(((float)(totalCount) / 1000F));
+			float weight = 1F - Mathf.Clamp01(totalCount / 1000F);
 			waitTime = MIN_WAIT + (MAX_WAIT - MIN_WAIT) * weight;
 			updateTimer = 0;
 		}

@@ -57,14 +57,14 @@ public class ArmyCastle : MonoBehaviour {
 				army.MarkForDestroy();
 				markForDestroy = true;
 			}
-			if (!(battleOn)) {
+			if (!battleOn) {
 				if (army) {
 					army.MarkForDestroy();
 				}
 				castle.BattleEnd();
 			}
 			int totalUnits = army.totalCount + castle.GetSoldierCount();
-			float weight = 1F - Mathf.Clamp01(((float)(totalUnits) / 1000F));
+			float weight = 1F - Mathf.Clamp01(totalUnits / 1000F);
 			waitTime = MIN_WAIT + (MAX_WAIT - MIN_WAIT) * weight;
 			updateTimer = 0;
 		}

@@ -43,7 +43,7 @@ public class IntroOutroLetter : MonoBehaviour
             IEnumerator iterator1 = UnityRuntimeServices.GetEnumerator(blur.animation);
             while (iterator1.MoveNext())
             {
-                object __item1 = (object) iterator1.Current;
+                object __item1 = iterator1.Current;
                 if (!((__item1 is AnimationState)))
                 {
                     __item1 = (AnimationState) RuntimeServices.Coerce(__item1, typeof(AnimationState));

@@ -58,14 +58,14 @@ public class Message : MonoBehaviour
         castle = c;
         messageTxt = str;
         messageBack = img;
-        messageRect = new Rect((float) (0 - messageBack.width), (float) (Screen.height - MESSAGE_HEIGHT), (float) messageBack.width, (float) messageBack.height);
+        messageRect = new Rect(0 - messageBack.width, Screen.height - MESSAGE_HEIGHT, messageBack.width, messageBack.height);
         targetPos = new Vector2(messageRect.x, messageRect.y);
     }
     
     public virtual void SetIndex(int index)
     {
         offsetIndex = index;
-        SetTarget((float) (index*OFFSET_DIST), targetPos.y);
+        SetTarget(index*OFFSET_DIST, targetPos.y);
     }
     
     public virtual void UpdateMessage()
@@ -99,7 +99,7 @@ public class Message : MonoBehaviour
         {
             tempRect.width = tempRect.width - OFFSET_DIST;
             tempRect.x = tempRect.x + TEXT_OFFSET;
-            tempRect.height = (float) MESSAGE_HEIGHT;
+            tempRect.height = MESSAGE_HEIGHT;
             GUI.Label(tempRect, messageTxt, guiStyleText);
             tempRect.x = tempRect.x - TEXT_OFFSET;
             if (GUI.Button(tempRect, string.Empty, guiStyleText))
@@ -113,8 +113,8 @@ public class Message : MonoBehaviour
         if (offsetIndex != 0)
         {
             tempRect.x = tempRect.x + messageBack.width - OFFSET_DIST;
-            tempRect.width = (float) OFFSET_DIST;
-            tempRect.height = (float) messageBack.height;
+            tempRect.width = OFFSET_DIST;
+            tempRect.height = messageBack.height;
             if (GUI.Button(tempRect, string.Empty, guiStyleText))
             {
                 _Self_.GUIAction(eMessageAction.MOVE_TAB);
@@ -167,11 +167,11 @@ public class Message : MonoBehaviour
         tabUp = upTab;
         if (tabUp)
         {
-            SetTarget(targetPos.x, (float) (Screen.height - messageBack.height));
+            SetTarget(targetPos.x, Screen.height - messageBack.height);
         }
         else
         {
-            SetTarget(targetPos.x, (float) (Screen.height - MESSAGE_HEIGHT));
+            SetTarget(targetPos.x, Screen.height - MESSAGE_HEIGHT);
         }
         
     }
@@ -192,7 +192,7 @@ public class Message : MonoBehaviour
     {
         if (!startDestroy)
         {
-            SetTarget(targetPos.x, (float) Screen.height);
+            SetTarget(targetPos.x, Screen.height);
             startDestroy = true;
         }
         

@@ -42,7 +42,7 @@ public class MiniMap : MonoBehaviour
     {
         MiniMap _Self_ = this;
         bufferImage = new Texture2D(mapFrame.width, mapFrame.height, TextureFormat.ARGB32, false);
-        mapFrameRect = new Rect(10.0f, (float) (Screen.height - 220), (float) mapFrame.width, (float) mapFrame.height);
+        mapFrameRect = new Rect(10.0f, Screen.height - 220, mapFrame.width, mapFrame.height);
         _Self_.SetMapPixels();
     }
     

@@ -648,7 +648,7 @@ public class MainMenu : MonoBehaviour
 				string keyString = PlayerPrefs.GetString( PrefStrings.PREF_SAVE_LEVEL + (buttonLevelIndex+1) );
 				string[] split = keyString.Split(new char[] {':'}); 
 
-				if( difficulty != int.Parse( split[ (int)GameUI.SAVE_DIFFICULTY_INDEX ] ) ) difSavedChange = true;
+				if( difficulty != int.Parse( split[ GameUI.SAVE_DIFFICULTY_INDEX ] ) ) difSavedChange = true;
 			}
 
 			Rect playRect = new Rect( Screen.width/2 - playStyle.normal.background.width/2
