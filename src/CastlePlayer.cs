@@ -253,8 +253,7 @@ public class CastlePlayer : MonoBehaviour
 
 			DynamicPath path = (DynamicPath)Instantiate(LevelManager.instance.DYNAMIC_PATH_PREFAB);
 
-			Vector3 pln = reinforcementPos;
-			path.AddPointAt(pln);
+			path.AddPointAt(reinforcementPos);
 			Vector3 endPos = homeBaseCastle.transform.position;
 			path.AddPointAt(endPos);
 
@@ -270,7 +269,7 @@ public class CastlePlayer : MonoBehaviour
 				soldiers = 1;
 
 			sg.areReinforcements = true;
-			sg.StartMovement(soldiers, this, null, homeBaseCastle, pln);
+			sg.StartMovement(soldiers, this, null, homeBaseCastle, reinforcementPos);
 		}
 	}
 

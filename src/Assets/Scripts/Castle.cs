@@ -62,9 +62,7 @@ public class Castle : MonoBehaviour {
 	public void Start() {
 		RaycastHit hit = new RaycastHit();
 		Vector3 up = Vector3.up;
-		float dist;
 		if (Physics.Raycast(this.transform.position, -up, out hit, Mathf.Infinity, 1 << LevelManager.TERRAIN_LAYER)) {
-			dist = hit.distance;
 			this.transform.position = hit.point;
 		}
 

@@ -459,7 +459,6 @@ public class GameUI : MonoBehaviour {
       GUI.Label(new Rect(0, backdropRect.y + 10, Screen.width, Screen.height), StringTable.Get(Strings.GAME_SAVED), gameSavedStyle);
     }
 
-    int lineHeight = 16;
     Rect lineRect = backdropRect;
     lineRect.y += 40;
     GUI.Label(lineRect, reportTitleTxt, reportTitle);

@@ -36,11 +36,10 @@ public class StringTable : MonoBehaviour
 	public static string  Get (int id, string[] replaceId, string[] replaceStr)
 	{
 		string newStr = str[id];
-		string theString = newStr;
 		
 		for (int i = 0; i < replaceId.Length; i++)
-			theString = newStr = newStr.Replace (replaceId[i], replaceStr[i]);
+			newStr = newStr.Replace (replaceId[i], replaceStr[i]);
 	
-		return theString;
+		return newStr;
 	}
 }

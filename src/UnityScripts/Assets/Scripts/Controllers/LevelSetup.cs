@@ -65,12 +65,10 @@ public class LevelSetup : MonoBehaviour
         Globe.instance.maxVertRotate = maxVertRotate;
         Globe.instance.topVertRotateExtend = topVertRotateExtend;
         Vector3 tmpAngles = Globe.instance.xRotate.localEulerAngles;
-        float tmp = startRotX;
-        tmpAngles.x = tmp;
+        tmpAngles.x = startRotX;
         Globe.instance.xRotate.localEulerAngles = tmpAngles;
-        tmp = startRotZ;
         tmpAngles = Globe.instance.zRotate.localEulerAngles;
-        tmpAngles.z = tmp;
+        tmpAngles.z = startRotZ;
         Globe.instance.zRotate.localEulerAngles = tmpAngles;
         MiniMap.instance.mapImage = miniMap;
         MiniMap.instance.SetMiniMap();

@@ -92,7 +92,6 @@ public class Message : MonoBehaviour
     
     public virtual bool DrawMessage()
     {
-        Message _Self_ = this;
         Rect tempRect = messageRect;
         GUI.DrawTexture(tempRect, messageBack);
         if (offsetIndex == 0 || tabUp)
@@ -104,7 +103,7 @@ public class Message : MonoBehaviour
             tempRect.x = tempRect.x - TEXT_OFFSET;
             if (GUI.Button(tempRect, string.Empty, guiStyleText))
             {
-                _Self_.GUIAction(eMessageAction.ROTATE_TO_CASTLE);
+                GUIAction(eMessageAction.ROTATE_TO_CASTLE);
                 return true;
             }
             
@@ -117,7 +116,7 @@ public class Message : MonoBehaviour
             tempRect.height = messageBack.height;
             if (GUI.Button(tempRect, string.Empty, guiStyleText))
             {
-                _Self_.GUIAction(eMessageAction.MOVE_TAB);
+                GUIAction(eMessageAction.MOVE_TAB);
                 return true;
             }
             

@@ -40,10 +40,9 @@ public class MiniMap : MonoBehaviour
     
     public virtual void SetMiniMap()
     {
-        MiniMap _Self_ = this;
         bufferImage = new Texture2D(mapFrame.width, mapFrame.height, TextureFormat.ARGB32, false);
         mapFrameRect = new Rect(10.0f, Screen.height - 220, mapFrame.width, mapFrame.height);
-        _Self_.SetMapPixels();
+        SetMapPixels();
     }
     
     public virtual void DrawMap()

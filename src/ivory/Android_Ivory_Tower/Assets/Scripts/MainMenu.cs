@@ -545,7 +545,6 @@ public class MainMenu : MonoBehaviour
 			}
 			
 			buttonsOn = false;
-			bool fadeDone = false;
 			yield return new WaitForSeconds(0.5f);
 			buttonsOn = true;
 		}
@@ -573,8 +572,6 @@ public class MainMenu : MonoBehaviour
 		
 		int i;
 		int newLevelIndex = 0;
-
-		float closestToCenter = 100000;
 		
 		Rect buttonRect = new Rect( Screen.width/2 - levelLogo[0].width/2 + logoOffset
 		                            , Screen.height/2 - levelLogo[0].height/2 - 11
