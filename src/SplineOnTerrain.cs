@@ -18,7 +18,7 @@ public class SplineOnTerrain : MonoBehaviour
 
 	public void Awake()
 	{
-	splineController = ((PathSplineController)(GetComponent("PathSplineController")));
+	splineController = (PathSplineController)GetComponent("PathSplineController");
 
 	DoActions();
 	}

@@ -12,16 +12,16 @@ public class TimelinePaper : MonoBehaviour {
 		var scrollEndTime = 0.0F;
 		var rollEndTime = 0.0F;
 		foreach (AnimationState state in scrollAnimation) {
-			state.speed = (((!playForward)) ? (- 1) : (1));
-			state.time = (((!playForward)) ? state.length : 0);
+			state.speed = !playForward ? -1 : 1;
+			state.time = !playForward ? state.length : 0;
 			if (state.length > scrollLen) {
 				scrollLen = state.length;
 				scrollEndTime = state.length;
 			}
 		}
 		foreach (AnimationState state in rollAnimation) {
-			state.speed = (((!playForward)) ? (- 1) : (1));
-			state.time = (((!playForward)) ? state.length : 0);
+			state.speed = !playForward ? -1 : 1;
+			state.time = !playForward ? state.length : 0;
 			if (state.length > scrollLen) {
 				scrollLen = state.length;
 			}

@@ -42,14 +42,14 @@ public class ArmyActionManager : MonoBehaviour {
 			{
 				int i = 0;
 				for (; i < ArmyActionManager.castleActions.length; i++) {
-					castleAction = ((ArmyCastle)(ArmyActionManager.castleActions[i]));
+					castleAction = (ArmyCastle)ArmyActionManager.castleActions[i];
 					castleAction.UpdateAction();
 				}
 			}
 			{
-				int i2 = ArmyActionManager.castleActions.length - 1;
-				for (; i2 >= 0; i2--) {
-					castleAction = ((ArmyCastle)(ArmyActionManager.castleActions[i2]));
+				int i = ArmyActionManager.castleActions.length - 1;
+				for (; i >= 0; i--) {
+					castleAction = (ArmyCastle)ArmyActionManager.castleActions[i];
 					if (castleAction.markForDestroy) {
 						ArmyActionManager.castleActions.Remove(castleAction);
 						UnityEngine.Object.Destroy(castleAction.gameObject);
@@ -58,16 +58,16 @@ public class ArmyActionManager : MonoBehaviour {
 			}
 			ArmyBattle battleAction = null;
 			{
-				int i3 = 0;
-				for (; i3 < ArmyActionManager.battleActions.length; i3++) {
-					battleAction = ((ArmyBattle)(ArmyActionManager.battleActions[i3]));
+				int i = 0;
+				for (; i < ArmyActionManager.battleActions.length; i++) {
+					battleAction = (ArmyBattle)ArmyActionManager.battleActions[i];
 					battleAction.UpdateAction();
 				}
 			}
 			{
-				int i4 = ArmyActionManager.battleActions.length - 1;
-				for (; i4 >= 0; i4--) {
-					battleAction = ((ArmyBattle)(ArmyActionManager.battleActions[i4]));
+				int i = ArmyActionManager.battleActions.length - 1;
+				for (; i >= 0; i--) {
+					battleAction = (ArmyBattle)ArmyActionManager.battleActions[i];
 					if (battleAction.markForDestroy) {
 						ArmyActionManager.battleActions.Remove(battleAction);
 						UnityEngine.Object.Destroy(battleAction.gameObject);
@@ -76,16 +76,16 @@ public class ArmyActionManager : MonoBehaviour {
 			}
 			ArmyFriendlyCollision friendlyAction = null;
 			{
-				int i5 = 0;
-				for (; i5 < ArmyActionManager.friendlyActions.length; i5++) {
-					friendlyAction = ((ArmyFriendlyCollision)(ArmyActionManager.friendlyActions[i5]));
+				int i = 0;
+				for (; i < ArmyActionManager.friendlyActions.length; i++) {
+					friendlyAction = (ArmyFriendlyCollision)ArmyActionManager.friendlyActions[i];
 					friendlyAction.UpdateAction();
 				}
 			}
 			{
-				int i6 = ArmyActionManager.friendlyActions.length - 1;
-				for (; i6 >= 0; i6--) {
-					friendlyAction = ((ArmyFriendlyCollision)(ArmyActionManager.friendlyActions[i6]));
+				int i = ArmyActionManager.friendlyActions.length - 1;
+				for (; i >= 0; i--) {
+					friendlyAction = (ArmyFriendlyCollision)ArmyActionManager.friendlyActions[i];
 					if (friendlyAction.markForDestroy) {
 						ArmyActionManager.friendlyActions.Remove(friendlyAction);
 						UnityEngine.Object.Destroy(friendlyAction.gameObject);
@@ -98,24 +98,24 @@ public class ArmyActionManager : MonoBehaviour {
 		{
 			int i = ArmyActionManager.castleActions.length - 1;
 			for (; i >= 0; i--) {
-				ArmyCastle armyCastle = ((ArmyCastle)(ArmyActionManager.castleActions[i]));
+				ArmyCastle armyCastle = (ArmyCastle)ArmyActionManager.castleActions[i];
 				ArmyActionManager.castleActions.Remove(armyCastle);
 				armyCastle.castle.BattleEnd();
 				UnityEngine.Object.Destroy(armyCastle.gameObject);
 			}
 		}
 		{
-			int i2 = ArmyActionManager.battleActions.length - 1;
-			for (; i2 >= 0; i2--) {
-				ArmyBattle armyBattle = ((ArmyBattle)(ArmyActionManager.battleActions[i2]));
+			int i = ArmyActionManager.battleActions.length - 1;
+			for (; i >= 0; i--) {
+				ArmyBattle armyBattle = (ArmyBattle)ArmyActionManager.battleActions[i];
 				ArmyActionManager.battleActions.Remove(armyBattle);
 				UnityEngine.Object.Destroy(armyBattle.gameObject);
 			}
 		}
 		{
-			int i3 = ArmyActionManager.friendlyActions.length - 1;
-			for (; i3 >= 0; i3--) {
-				ArmyFriendlyCollision armyFriendlyCollision = ((ArmyFriendlyCollision)(ArmyActionManager.friendlyActions[i3]));
+			int i = ArmyActionManager.friendlyActions.length - 1;
+			for (; i >= 0; i--) {
+				ArmyFriendlyCollision armyFriendlyCollision = (ArmyFriendlyCollision)ArmyActionManager.friendlyActions[i];
 				ArmyActionManager.friendlyActions.Remove(armyFriendlyCollision);
 				UnityEngine.Object.Destroy(armyFriendlyCollision.gameObject);
 			}

@@ -40,22 +40,22 @@ public class IntroOutroLetter : MonoBehaviour
         blur.gameObject.active = true;
         float blurTime = 1f;
         {
-            IEnumerator iterator1 = UnityRuntimeServices.GetEnumerator(blur.animation);
-            while (iterator1.MoveNext())
+            IEnumerator iterator = UnityRuntimeServices.GetEnumerator(blur.animation);
+            while (iterator.MoveNext())
             {
-                object __item1 = iterator1.Current;
-                if (!((__item1 is AnimationState)))
+                object item = iterator.Current;
+                if (!(item is AnimationState))
                 {
-                    __item1 = (AnimationState) RuntimeServices.Coerce(__item1, typeof(AnimationState));
+                    item = (AnimationState) RuntimeServices.Coerce(item, typeof(AnimationState));
                 }
                 
-                AnimationState state = (AnimationState) __item1;
+                AnimationState state = (AnimationState) item;
                 state.speed = -1f;
-                UnityRuntimeServices.Update(iterator1, state);
+                UnityRuntimeServices.Update(iterator, state);
                 state.time = state.length;
-                UnityRuntimeServices.Update(iterator1, state);
+                UnityRuntimeServices.Update(iterator, state);
                 blurTime = state.time;
-                UnityRuntimeServices.Update(iterator1, state);
+                UnityRuntimeServices.Update(iterator, state);
             }
         }
         blur.animation.Play();
