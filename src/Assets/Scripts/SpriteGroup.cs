@@ -193,8 +193,8 @@ public class SpriteGroup : MonoBehaviour {
 
         // find rough y of startPos
         RaycastHit hit = new RaycastHit();
-        Vector3 downOrientation = Vector3.up;
-        if (Physics.Raycast(myTransform.position, -downOrientation, out hit, Mathf.Infinity, 1 << LevelManager.TERRAIN_LAYER)) {
+        Vector3 up = Vector3.up;
+        if (Physics.Raycast(myTransform.position, -up, out hit, Mathf.Infinity, 1 << LevelManager.TERRAIN_LAYER)) {
             myTransform.position = hit.point;
         }
     }

@@ -54,7 +54,7 @@ using System;
 	[NonSerialized] public static int EASY_DIFFICULTY_MULT = 49;
 	[NonSerialized] public static int MEDIUM_DIFFICULTY_MULT = 50;
 	[NonSerialized] public static int HARD_DIFFICULTY_MULT = 51;
-	[NonSerialized] public static int CHAPER_TITLE = 52;
+	[NonSerialized] public static int CHAPTER_TITLE = 52;
 	[NonSerialized] public static int L1_TITLE = 53;
 	[NonSerialized] public static int L2_TITLE = 54;
 	[NonSerialized] public static int L3_TITLE = 55;

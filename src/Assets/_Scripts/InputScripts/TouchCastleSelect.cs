@@ -109,13 +109,13 @@ public class TouchCastleSelect : MonoBehaviour
 	{
 		var ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 		RaycastHit hit = new RaycastHit ();
-		int mask = (1 << 8 | 1 << 9);
-		Castle setSoldier = null;
+		int mask = (1 << LevelManager.TERRAIN_LAYER | 1 << 9);
+		Castle touchedCastle = null;
 
         if (Physics.Raycast(ray, out hit, dist, mask))
-			setSoldier = (Castle)hit.collider.gameObject.GetComponent (typeof(Castle));
+			touchedCastle = (Castle)hit.collider.gameObject.GetComponent (typeof(Castle));
 		
-		return setSoldier;
+		return touchedCastle;
 	}
 
 	public static void DelayClicks ()

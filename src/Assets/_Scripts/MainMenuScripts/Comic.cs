@@ -31,7 +31,7 @@ public class Comic : MonoBehaviour
 	
 	public GUIStyle nextButton;
 	public GUIStyle backButton;
-	private int botttomButtonOffset = 20;
+	private int bottomButtonOffset = 20;
 	private int sideButtonOffset = 20;
 	private GUIStyle txtStyle;
 
@@ -79,7 +79,7 @@ public class Comic : MonoBehaviour
 
 		loading = false;
 		level = PlayerPrefs.GetInt (PrefStrings.PREF_LEVEL);
-		nextRect = new Rect (Screen.width - nextButton.normal.background.width - sideButtonOffset, Screen.height - nextButton.normal.background.height - botttomButtonOffset, nextButton.normal.background.width, nextButton.normal.background.height);
+		nextRect = new Rect (Screen.width - nextButton.normal.background.width - sideButtonOffset, Screen.height - nextButton.normal.background.height - bottomButtonOffset, nextButton.normal.background.width, nextButton.normal.background.height);
 		if( isIntro ) {
 			comicImg = introImg[level];
 			textRect = new Rect (Screen.width/2-120 - 30, Screen.height/2-70 -70 + 10, 240, 280);
@@ -93,7 +93,7 @@ public class Comic : MonoBehaviour
 			}
 		}
 		
-        backRect = new Rect (sideButtonOffset, Screen.height - backButton.normal.background.height - botttomButtonOffset, backButton.normal.background.width, backButton.normal.background.height);
+        backRect = new Rect (sideButtonOffset, Screen.height - backButton.normal.background.height - bottomButtonOffset, backButton.normal.background.width, backButton.normal.background.height);
 
 		StartCoroutine (StartFade ());
 	}

@@ -46,7 +46,7 @@ public class MessageManager : MonoBehaviour
         delayAdd = false;
     }
     
-    public virtual void AddMessage(string str, Castle castle, eMessageType attackType)
+    public virtual void AddMessage(string str, Castle castle, eMessageType messageType)
     {
         if (delayAdd)
         {
@@ -65,7 +65,7 @@ public class MessageManager : MonoBehaviour
             }
         }
         message[0] = (Message) UnityEngine.Object.Instantiate(msgPrefab);
-        message[0].SetMessage(str, castle, msgTexture[(int) attackType]);
+        message[0].SetMessage(str, castle, msgTexture[(int) messageType]);
         {
             for (int i = message.Length - 1; i >= 0; i--)
             {

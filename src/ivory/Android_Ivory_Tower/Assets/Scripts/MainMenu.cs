@@ -227,7 +227,7 @@ public class MainMenu : MonoBehaviour
 		chapterTitles = new string[ LEVEL_COUNT ];
 
 		for(int i=0; i< LEVEL_COUNT; i++ )
-			chapterTitles[i] = StringTable.Get( Strings.CHAPER_TITLE, CHAPTERNAME, (i+1) + "" );
+			chapterTitles[i] = StringTable.Get( Strings.CHAPTER_TITLE, CHAPTERNAME, (i+1) + "" );
 
 		difficulty = PlayerPrefs.GetInt( PrefStrings.PREF_DIFFICULTY );
 		
