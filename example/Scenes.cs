@@ -163,11 +163,11 @@ public static class Scenes
 		menu.helpScreenScroll = Add<ScreenScroll>(Obj("HelpScroll"));
 		menu.menuMusic = music;
 		menu.levelSelectFrame = Tex("levelSelectFrame", 600, 400);
-		menu.levelLogo = Texs("levelLogo", 12, 150, 150);
+		menu.levelLogo = Texs("levelLogo", MainMenu.LEVEL_COUNT, 150, 150);
 		menu.lockedLogo = Tex("lockedLogo", 150, 150);
 		menu.difficultyTabsSelected = Texs("difficultySelected", 3, 60, 30);
 		menu.difficultyTabsUnselected = Texs("difficultyUnselected", 3, 60, 30);
-		menu.miniMaps = Texs("miniMap", 12, 100, 60);
+		menu.miniMaps = Texs("miniMap", MainMenu.LEVEL_COUNT, 100, 60);
 		menu.miniMapFrame = Tex("miniMapFrame", 100, 60);
 		menu.miniSelectedFrame = Tex("miniSelectedFrame", 110, 70);
 		menu.skirmishLockedImg = Tex("skirmishLockedImg", 100, 60);

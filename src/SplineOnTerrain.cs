@@ -7,7 +7,7 @@ using UnityScript.Lang;
 public class SplineOnTerrain : MonoBehaviour
 {
 	[ExecuteInEditMode]
-	public int terrainLayer = 8;
+	public int terrainLayer = LevelManager.TERRAIN_LAYER;
 	public float positionsPerUnit = 1;
 
 	public float totalDist;
